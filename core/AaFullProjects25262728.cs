@@ -164,9 +164,9 @@ namespace NinjaTrader.Indicator
 			t[side] += volume;
 			t[side + 1]++;
 			int[] sum = new int[4];
-			foreach (KeyValuePair<int, Dictionary<double, int[]>> b in traded)
+			for (int b = bar - summBars + 1; b <= bar; b++)
 			{
-				if (b.Key > bar - summBars && b.Key <= bar && b.Value.TryGetValue(price, out t))
+				if (traded.TryGetValue(b, out atBar) && atBar.TryGetValue(price, out t))
 					for (int i = 0; i < 4; i++) sum[i] += t[i];
 			}
 			if (sum[side] >= volTrade127 && sum[side + 1] >= minTicks27 && sum[side] > sum[2 - side] && found27.Add(bar + "|" + price))
