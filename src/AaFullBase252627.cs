@@ -155,6 +155,7 @@ namespace NinjaTrader.Indicator
 		protected override void OnMarketDepth(MarketDepthEventArgs marketDepthUpdate)
 		{
 			base.OnMarketDepth(marketDepthUpdate);
+			if (this.Metods == null || !this.Metods.ContainsKey(1)) return;
 
 			this.Metods[1](new object[]
 				{
@@ -212,7 +213,7 @@ namespace NinjaTrader.Indicator
 			{
 				management.Reload();
 				this.Getters = (Dictionary<int, Func<object>>)this.ReportType.GetMethod("Get", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(obInices, null);
-				obInices = System.Activator.CreateInstance(this.ReportType, new object[] {this.fileName = this.fileName + VersionNN + ".txt", true});
+				obInices = System.Activator.CreateInstance(this.ReportType, new object[] {this.fileName, true});
 			}
 
 			this.Getters = (Dictionary<int, Func<object>>)this.ReportType.GetMethod("Get", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(obInices, null);
@@ -273,7 +274,7 @@ namespace NinjaTrader.Indicator
 					this.button28.Dispose();
 				}
 
-				if(this.Metods != null)
+				if(this.Metods != null && this.Metods.ContainsKey(6))
 				{
 					this.Metods[6](EmptyOb);
 				}
@@ -288,7 +289,7 @@ namespace NinjaTrader.Indicator
 
 		protected override void OnBarUpdate()
 		{
-			if (this.CurrentBar == 0)
+			if (this.CurrentBar == 0 || this.Metods == null || !this.Metods.ContainsKey(3))
 			{
 				return;
 			}
@@ -316,7 +317,7 @@ namespace NinjaTrader.Indicator
 
 						this.Metods[3](new object[] {this.BarsInProgress, 
 						this.Bars.Count,
-						this.Bars == null && !(this.Bars.Count < 2),
+						this.Bars != null && !(this.Bars.Count < 2),
 						this.Bars.GetTime(CurrInd),
 						this.Bars.GetTime(CurrInd - 1),
 						CurrInd,
@@ -354,7 +355,7 @@ namespace NinjaTrader.Indicator
 						{	
 							this.BarsInProgress, 
 					        this.Bars.Count,
-						    this.Bars == null && !(this.Bars.Count < 2),
+						    this.Bars != null && !(this.Bars.Count < 2),
 						    this.Bars.GetTime(CurrInd), 
 						    this.Bars.GetTime(CurrInd - 1),
 						    CurrInd,
@@ -462,7 +463,7 @@ namespace NinjaTrader.Indicator
 
 							ssTick = "";
                             ssTick = string.Format("{0} 2ю.D.26 - {1} - {2} - {3} - Size = {4} (Shift= {5})",
-                            new object[] { this.Instrument.FullName, ask ? "RA" : "RNA", price, volume, ask ? "RA" : "RNA", ntt });
+                            new object[] { this.Instrument.FullName, ask ? "RA" : "RNA", price, volume, volume, ntt });
 
 						        if (IsSendSMS26)
 						        {
@@ -503,7 +504,7 @@ namespace NinjaTrader.Indicator
 				}
 				catch (Exception e)
 				{
-					Console.WriteLine(e);
+					Print(e.ToString());
 				}
 			}
 		}
@@ -786,7 +787,7 @@ namespace NinjaTrader.Indicator
 				TextAlign = ContentAlignment.MiddleCenter
 			};
 
-			this.ChartControl.ChartPanel.Controls.Clear();
+			foreach (string name in new[] { "2D25", "2D26", "2D27", "2D28" }) this.ChartControl.ChartPanel.Controls.RemoveByKey(name);
 			this.ChartControl.ChartPanel.Controls.Add(button25);
 			this.ChartControl.ChartPanel.Controls.Add(button26);
 			this.ChartControl.ChartPanel.Controls.Add(button27);

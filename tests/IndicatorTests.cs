@@ -185,7 +185,7 @@ public class ChartTests
 		rig.OnBarUpdate();
 		rig.OnBarUpdate();
 		object[] call = Assert.Single(calls);
-		Assert.Equal(new object[] { 0, 4, false, Rig.T0.AddMinutes(3), Rig.T0.AddMinutes(2), 3, false }, call.Take(7));
+		Assert.Equal(new object[] { 0, 4, true, Rig.T0.AddMinutes(3), Rig.T0.AddMinutes(2), 3, false }, call.Take(7));
 	}
 
 	[Fact]
@@ -199,6 +199,8 @@ public class ChartTests
 		signals[2] = new List<object[]> { new object[] { 2, 26, true, 5, 2, 100.0, t } };
 		signals[3] = new List<object[]> { new object[] { 3, 27, true, 20, 0, 99.5, t } };
 		var chart = rig.ChartControl;
+		var other = new Label();
+		chart.ChartPanel.Controls.Add(other);
 		Func<int, double, int, int, Color> plot = (bar, price, dx, dy) =>
 		{
 			using (var bitmap = new Bitmap(400, 300))
@@ -216,7 +218,8 @@ public class ChartTests
 		Assert.NotEqual(Color.White.ToArgb(), plot(3, 99.5, 0, 0).ToArgb());
 		Assert.Equal(Color.White.ToArgb(), plot(0, 99.5, 1, 1).ToArgb());
 
-		var buttons = chart.ChartPanel.Controls.Cast<Button>().ToDictionary(b => b.Name);
+		Assert.Same(other, chart.ChartPanel.Controls[0]);
+		var buttons = chart.ChartPanel.Controls.OfType<Button>().ToDictionary(b => b.Name);
 		Assert.Equal(new[] { "2D25", "2D26", "2D27", "2D28" }, buttons.Keys);
 		foreach (Button button in buttons.Values) button.PerformClick();
 		Assert.False(rig.IsUse25 || rig.IsUse26 || rig.IsUse27);
