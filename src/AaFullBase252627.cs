@@ -24,8 +24,8 @@ namespace NinjaTrader.Indicator
 		private Font FontGD                                             = new Font(FontFamily.GenericSansSerif, 8, FontStyle.Bold);
 		private Brush GreenBrush                                        = new SolidBrush(Color.Green);
 		private Brush RedBrush                                          = new SolidBrush(Color.Red);
-		private Pen CyanPen                                             = new Pen(Brushes.Cyan, 4);
-		private Pen MagentaPen                                          = new Pen(Brushes.Magenta, 4);
+		private Pen AskPen26                                            = new Pen(Brushes.Cyan, 4);
+		private Pen BidPen26                                            = new Pen(Brushes.Magenta, 4);
 		private SolidBrush SolidBrush_Magenta                           = new SolidBrush(Color.FromArgb(50, 255, 30, 100));
 		private SolidBrush SolidBrush_Olive                             = new SolidBrush(Color.FromArgb(50, 0, 150, 0));
 		private bool _IsUse25                                           = true;
@@ -39,7 +39,7 @@ namespace NinjaTrader.Indicator
 		private string _MailSoundAsk25                                  = "Alert1.wav";
 		private string _MailSoundBid25                                  = "Alert4.wav";
 		private ManagementV19 management                                = new ManagementV19();
-		private Type ReportType;
+		private Type coreType;
 
 		protected Dictionary<int, Action<object>> Setters;
 		protected Dictionary<int, Action<object[]>> Metods;
@@ -93,12 +93,12 @@ namespace NinjaTrader.Indicator
 		private int _VolSize428                                         = 5;
 		private bool _UseWinSound                                       = false;
 
-		private System.Media.SoundPlayer SoundPlayer_Ask1;
-		private System.Media.SoundPlayer SoundPlayer_Bid1;
-		private System.Media.SoundPlayer SoundPlayer_Ask2;
-		private System.Media.SoundPlayer SoundPlayer_Bid2;
+		private System.Media.SoundPlayer SoundPlayer_Ask25;
+		private System.Media.SoundPlayer SoundPlayer_Bid25;
 		private System.Media.SoundPlayer SoundPlayer_Ask26;
 		private System.Media.SoundPlayer SoundPlayer_Bid26;
+		private System.Media.SoundPlayer SoundPlayer_Ask27;
+		private System.Media.SoundPlayer SoundPlayer_Bid27;
 
 		protected int lastBar;
 
@@ -136,7 +136,7 @@ namespace NinjaTrader.Indicator
 
 		private bool buttonsAdded                                       = false;
 
-		private bool CheckToUpdate8                                     = false;
+		private bool _IsUpdateVersion                                   = false;
 		#endregion
 
 		public AaFullBase252627()
@@ -172,26 +172,26 @@ namespace NinjaTrader.Indicator
 
 		protected override void OnStartUp()
 		{
-			SoundPlayer_Ask1 = new System.Media.SoundPlayer(MailSoundAsk25);
-			SoundPlayer_Bid1 = new System.Media.SoundPlayer(MailSoundBid25);
+			SoundPlayer_Ask25 = new System.Media.SoundPlayer(MailSoundAsk25);
+			SoundPlayer_Bid25 = new System.Media.SoundPlayer(MailSoundBid25);
 
-			SoundPlayer_Ask2 = new System.Media.SoundPlayer(MailSoundAsk26);
-			SoundPlayer_Bid2 = new System.Media.SoundPlayer(MailSoundBid26);
+			SoundPlayer_Ask26 = new System.Media.SoundPlayer(MailSoundAsk26);
+			SoundPlayer_Bid26 = new System.Media.SoundPlayer(MailSoundBid26);
 
-			SoundPlayer_Ask26 = new System.Media.SoundPlayer(MailSoundAsk27);
-			SoundPlayer_Bid26 = new System.Media.SoundPlayer(MailSoundBid27);
+			SoundPlayer_Ask27 = new System.Media.SoundPlayer(MailSoundAsk27);
+			SoundPlayer_Bid27 = new System.Media.SoundPlayer(MailSoundBid27);
 
-			CyanPen = new Pen(ColorAsk26, LineDepth26);
-			MagentaPen = new Pen(ColorBid26, LineDepth26);
+			AskPen26 = new Pen(ColorAsk26, LineDepth26);
+			BidPen26 = new Pen(ColorBid26, LineDepth26);
 
 			base.OnStartUp();
 
 			management.CheckBox(VersionNN);
 
-			if (this.CheckToUpdate8)
+			if (this._IsUpdateVersion)
 			{
 				management.UpDateVersion();
-				this.CheckToUpdate8 = false;
+				this._IsUpdateVersion = false;
 			}
 
 			management.SetVersion(VersionNN);
@@ -203,22 +203,22 @@ namespace NinjaTrader.Indicator
 				return;
 			}
 			System.Reflection.Assembly assembly = System.Reflection.Assembly.Load(System.IO.File.ReadAllBytes(sPath));
-			ReportType = assembly.GetType("NinjaTrader.Indicator.AaFullProjects25262728");
+			coreType = assembly.GetType("NinjaTrader.Indicator.AaFullProjects25262728");
 			this.fileName = this.fileName + VersionNN + ".txt";
 
-			object obInices = System.Activator.CreateInstance(this.ReportType, new object[] { this.fileName });
-			this.Getters = (Dictionary<int, Func<object>>)this.ReportType.GetMethod("Get", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(obInices, null);
+			object core = System.Activator.CreateInstance(this.coreType, new object[] { this.fileName });
+			this.Getters = (Dictionary<int, Func<object>>)this.coreType.GetMethod("Get", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(core, null);
 
 			if(!string.Equals(VersionNN,(string)this.Getters[18]()))
 			{
 				management.Reload();
-				this.Getters = (Dictionary<int, Func<object>>)this.ReportType.GetMethod("Get", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(obInices, null);
-				obInices = System.Activator.CreateInstance(this.ReportType, new object[] {this.fileName, true});
+				this.Getters = (Dictionary<int, Func<object>>)this.coreType.GetMethod("Get", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(core, null);
+				core = System.Activator.CreateInstance(this.coreType, new object[] {this.fileName, true});
 			}
 
-			this.Getters = (Dictionary<int, Func<object>>)this.ReportType.GetMethod("Get", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(obInices, null);
-			this.Setters = (Dictionary<int, Action<object>>)this.ReportType.GetMethod("Set", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(obInices, null);
-			this.Metods = (Dictionary<int, Action<object[]>>)this.ReportType.GetMethod("Met", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(obInices, null);
+			this.Getters = (Dictionary<int, Func<object>>)this.coreType.GetMethod("Get", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(core, null);
+			this.Setters = (Dictionary<int, Action<object>>)this.coreType.GetMethod("Set", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(core, null);
+			this.Metods = (Dictionary<int, Action<object[]>>)this.coreType.GetMethod("Met", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(core, null);
 			management.DoManage(string.Format("{0} {1} {2}", version, " " + VersionNN, (string)this.Getters[18]()));
 			if (this.Getters == null || this.Setters == null || this.Metods == null)
 			{
@@ -257,20 +257,20 @@ namespace NinjaTrader.Indicator
 				if (this.buttonsAdded && this.button25 != null)
 				{
 					this.ChartControl.Controls.Remove(this.button25);
-					this.button25.Click -= this.B1;
+					this.button25.Click -= this.Button25Click;
 
 					this.button25.Dispose();
 
 					this.ChartControl.Controls.Remove(this.button26);
-					this.button26.Click -= this.B2;
+					this.button26.Click -= this.Button26Click;
 					this.button26.Dispose();
 
 					this.ChartControl.Controls.Remove(this.button27);
-					this.button27.Click -= this.B3;
+					this.button27.Click -= this.Button27Click;
 					this.button27.Dispose();
 
 					this.ChartControl.Controls.Remove(this.button28);
-					this.button28.Click -= this.B4;
+					this.button28.Click -= this.Button28Click;
 					this.button28.Dispose();
 				}
 
@@ -430,7 +430,7 @@ namespace NinjaTrader.Indicator
 
 						bool ask       = (bool)oTic[2];
 						int volume     = (int)oTic[3],
-						ntt            = (int)oTic[4];
+						shift          = (int)oTic[4];
 						double price   = (double)oTic[5];
 						DateTime time  = (DateTime)oTic[6];
 
@@ -454,7 +454,7 @@ namespace NinjaTrader.Indicator
 							}
 							if (IsCallSound25)
 							{
-								AddSound(ask ? MailSoundAsk25 : MailSoundBid25, ask ? this.SoundPlayer_Ask1 : this.SoundPlayer_Bid1);
+								AddSound(ask ? MailSoundAsk25 : MailSoundBid25, ask ? this.SoundPlayer_Ask25 : this.SoundPlayer_Bid25);
 							}
 							break;
 
@@ -463,7 +463,7 @@ namespace NinjaTrader.Indicator
 
 							ssTick = "";
                             ssTick = string.Format("{0} 2ю.D.26 - {1} - {2} - {3} - Size = {4} (Shift= {5})",
-                            new object[] { this.Instrument.FullName, ask ? "RA" : "RNA", price, volume, volume, ntt });
+                            new object[] { this.Instrument.FullName, ask ? "RA" : "RNA", price, volume, volume, shift });
 
 						        if (IsSendSMS26)
 						        {
@@ -475,7 +475,7 @@ namespace NinjaTrader.Indicator
 						        }
 						        if (IsCallSound26)
 						        {
-						            AddSound(ask ? MailSoundAsk26 : MailSoundBid26, ask ? this.SoundPlayer_Ask2 : this.SoundPlayer_Bid2);
+						            AddSound(ask ? MailSoundAsk26 : MailSoundBid26, ask ? this.SoundPlayer_Ask26 : this.SoundPlayer_Bid26);
 						        }
 						        break;
 
@@ -496,7 +496,7 @@ namespace NinjaTrader.Indicator
                                 }
                                 if (IsCallSound27)
                                 {
-                                    AddSound(ask ? MailSoundAsk27 : MailSoundBid27, ask ? this.SoundPlayer_Ask26 : this.SoundPlayer_Bid26);
+                                    AddSound(ask ? MailSoundAsk27 : MailSoundBid27, ask ? this.SoundPlayer_Ask27 : this.SoundPlayer_Bid27);
 						        }
 						       break;
 						}
@@ -533,7 +533,7 @@ namespace NinjaTrader.Indicator
 
 				try
 				{
-                    Action<object[]> A1 = null;
+                    Action<object[]> drawTick = null;
 					
 					for (int idx = ChartControl.FirstBarPainted; idx <= ChartControl.LastBarPainted; idx++)
 					{
@@ -541,8 +541,8 @@ namespace NinjaTrader.Indicator
 						if (iTicks.ContainsKey(idx))
 						{
 							List<object[]> lTic = iTicks[idx];
-                            if (A1 == null)
-                                A1 = tick => { switch ((int)tick[1])
+                            if (drawTick == null)
+                                drawTick = tick => { switch ((int)tick[1])
 						{
 							case 25:
 
@@ -590,7 +590,7 @@ namespace NinjaTrader.Indicator
 
 									Point point2 = new Point(x2, y2);
 
-									graphics.DrawLine((bool)tick[2] ? CyanPen : MagentaPen, point1, point2);
+									graphics.DrawLine((bool)tick[2] ? AskPen26 : BidPen26, point1, point2);
 									
 									if (MinSizeWrite26 <= (int)tick[3])
                                         graphics.DrawString(string.Format("{0} ({1}:{2})", tick[3].ToString(), (bool)tick[2] ? "RA" : "RNA", tick[4]), FontGD, Brushes.Black, point1);
@@ -673,7 +673,7 @@ namespace NinjaTrader.Indicator
 							break;
 						} };
 
-						    lTic.ForEach(A1);
+						    lTic.ForEach(drawTick);
 						}
 					}
 				}
@@ -686,8 +686,7 @@ namespace NinjaTrader.Indicator
 
 		#endregion
 
-		#region Method SendSMS
-		#region SendSMS
+		#region Method AddSMS
 
 		private void AddSMS(string s)
 		{
@@ -698,7 +697,6 @@ namespace NinjaTrader.Indicator
 				smsCount++;
 			}
 		}
-		#endregion
 		#endregion
 		#region AddSound
 
@@ -793,16 +791,16 @@ namespace NinjaTrader.Indicator
 			this.ChartControl.ChartPanel.Controls.Add(button27);
 			this.ChartControl.ChartPanel.Controls.Add(button28);
 
-			button25.Click += B1;
-			button26.Click += B2;
-			button27.Click += B3;
-			button28.Click += B4;
+			button25.Click += Button25Click;
+			button26.Click += Button26Click;
+			button27.Click += Button27Click;
+			button28.Click += Button28Click;
 		}
 		#endregion
 
-		#region UnIndicator
+		#region Buttons Click
 
-		void B1(object o, EventArgs e)
+		void Button25Click(object o, EventArgs e)
 		{
 			if (IsUse25)
 			{
@@ -817,7 +815,7 @@ namespace NinjaTrader.Indicator
 			}
 		}
 
-		void B2(object o, EventArgs e)
+		void Button26Click(object o, EventArgs e)
 		{
 			if (IsUse26)
 			{
@@ -832,7 +830,7 @@ namespace NinjaTrader.Indicator
 			}
 		}
 
-		void B3(object o, EventArgs e)
+		void Button27Click(object o, EventArgs e)
 		{
 			if (IsUse27)
 			{
@@ -847,7 +845,7 @@ namespace NinjaTrader.Indicator
 			}
 		}
 
-		void B4(object o, EventArgs e)
+		void Button28Click(object o, EventArgs e)
 		{
 			if (IsUse28)
 			{
@@ -863,7 +861,7 @@ namespace NinjaTrader.Indicator
 		}
 		#endregion
 
-		#region UnSetter
+		#region Method SetSetters
 
 		private void SetSetters()
 		{
@@ -997,9 +995,9 @@ namespace NinjaTrader.Indicator
 		[XmlIgnore()]
 		public virtual bool IsUpdateVersion
 		{
-			get { return this.CheckToUpdate8; }
+			get { return this._IsUpdateVersion; }
 
-			set { this.CheckToUpdate8 = value; }
+			set { this._IsUpdateVersion = value; }
 		}
 
 		[Gui.Design.DisplayName("Автосохранение")]
@@ -1542,9 +1540,9 @@ namespace NinjaTrader.Indicator
 
 		}
 		#endregion
-		#endregion Method Setter
+		#endregion
 
-		#region Method PrintW
+		#region Method WText
 
 		private void WText(string s)
 		{
