@@ -212,7 +212,6 @@ namespace NinjaTrader.Indicator
 			if(!string.Equals(VersionNN,(string)this.Getters[18]()))
 			{
 				management.Reload();
-				this.Getters = (Dictionary<int, Func<object>>)this.coreType.GetMethod("Get", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Invoke(core, null);
 				core = System.Activator.CreateInstance(this.coreType, new object[] {this.fileName, true});
 			}
 
@@ -236,12 +235,12 @@ namespace NinjaTrader.Indicator
 
 			if (IsSaveDescription) this.Metods[9](EmptyOb);
 
-			this.Setters[11]((object)this.TickSize);
+			this.Setters[11](this.TickSize);
 
 			if (this.Bars != null && this.Bars.Count > 0)
 			{
-				this.Setters[14]((object)this.Bars.GetTime(0));
-				this.Setters[15]((object)this.Bars.GetTime(this.Bars.Count - 1));
+				this.Setters[14](this.Bars.GetTime(0));
+				this.Setters[15](this.Bars.GetTime(this.Bars.Count - 1));
 			}
 
 			this.Metods[5](new object[] { this.Instrument.FullName });
@@ -420,29 +419,25 @@ namespace NinjaTrader.Indicator
 			{
 				try
 				{
-					List<object[]> lTic;
-					lTic = (List<object[]>)this.Getters[31]();
+					List<object[]> lTic = (List<object[]>)this.Getters[31]();
 
 					foreach (object[] oTic in lTic)
 					{
-						int bar        = (int)oTic[0],
-						key            = (int)oTic[1];
+						int key        = (int)oTic[1];
 
 						bool ask       = (bool)oTic[2];
 						int volume     = (int)oTic[3],
 						shift          = (int)oTic[4];
 						double price   = (double)oTic[5];
-						DateTime time  = (DateTime)oTic[6];
 
 						string ssTick;
-						switch ((int)oTic[1])
+						switch (key)
 						{
 						// Видимый объем
 						case 25:
 
-							ssTick = "";
                             ssTick = string.Format("{0} 2ю.D.25 - {1} - {2} - {3}",
-						    new object[] { this.Instrument.FullName, ask ? "RA" : "RNA", oTic[5], oTic[3]});
+						    this.Instrument.FullName, ask ? "RA" : "RNA", price, volume);
 
 							if (IsSendSMS25)
 							{
@@ -461,9 +456,8 @@ namespace NinjaTrader.Indicator
 						// тик объем
 						case 26:
 
-							ssTick = "";
                             ssTick = string.Format("{0} 2ю.D.26 - {1} - {2} - {3} - Size = {4} (Shift= {5})",
-                            new object[] { this.Instrument.FullName, ask ? "RA" : "RNA", price, volume, volume, shift });
+                            this.Instrument.FullName, ask ? "RA" : "RNA", price, volume, volume, shift);
 
 						        if (IsSendSMS26)
 						        {
@@ -482,9 +476,8 @@ namespace NinjaTrader.Indicator
 						// Явный дисбаланс
 						case 27:
 
-						        ssTick = "";
 						        ssTick = string.Format("{0} 2ю.D.27 - {1} - {2} - {3}",
-						                               new object[] { this.Instrument.FullName, (bool)oTic[2] ? "RA" : "RNA", price, volume });
+						                               this.Instrument.FullName, ask ? "RA" : "RNA", price, volume);
 
 						        if (IsSendSMS27)
                                 {
@@ -561,7 +554,7 @@ namespace NinjaTrader.Indicator
 										graphics.DrawString(tick[3].ToString(), FontGD, brush, textPoint);
 									}
 									
-									graphics.FillRectangle(brush, new Rectangle(x, y, LineWidth25 * (int)tick[3] / 100, Convert.ToInt32(1.8)));
+									graphics.FillRectangle(brush, new Rectangle(x, y, LineWidth25 * (int)tick[3] / 100, 2));
 								}
 								break;
 
@@ -594,8 +587,6 @@ namespace NinjaTrader.Indicator
 									
 									if (MinSizeWrite26 <= (int)tick[3])
                                         graphics.DrawString(string.Format("{0} ({1}:{2})", tick[3].ToString(), (bool)tick[2] ? "RA" : "RNA", tick[4]), FontGD, Brushes.Black, point1);
-									
-									break;
 								}
 							    break;
 
@@ -659,10 +650,8 @@ namespace NinjaTrader.Indicator
 									
 									int y = ChartControl.GetYByValue(Bars, (double)tick[5]);
 
-								    int textX = ChartControl.GetXByBarIdx(Bars, idx);
-								    int textY = ChartControl.GetYByValue(Bars, (double)tick[5]);
 									if ((int)tick[3] >= VolWriteTrade28)
-										graphics.DrawString(tick[3].ToString(), FontGD, (bool)tick[2] ? Brushes.Magenta : Brushes.Blue, textX, textY);
+										graphics.DrawString(tick[3].ToString(), FontGD, (bool)tick[2] ? Brushes.Magenta : Brushes.Blue, x, y);
 									else
 									{
 										if (squareSize != 0)
@@ -679,7 +668,7 @@ namespace NinjaTrader.Indicator
 				}
 				catch (Exception e)
 				{
-					Print(string.Format("{0}",e));
+					Print(e.ToString());
 				}
 			}
 		}
@@ -733,8 +722,8 @@ namespace NinjaTrader.Indicator
 				Text = "2D25",
 				BackColor = IsUse25 ? colorGood : colorBad,
 				ForeColor = Color.Black,
-				Width = (int)52,
-				Height = (int)25,
+				Width = 52,
+				Height = 25,
 				Font = FontGD,
 				TextAlign = ContentAlignment.MiddleCenter
 			};
@@ -743,14 +732,14 @@ namespace NinjaTrader.Indicator
 
 			button26 = new Button
 			{
-				Location = new System.Drawing.Point(this.ChartControl.CanvasLeft + x, this.ChartControl.CanvasTop),
+				Location = new Point(this.ChartControl.CanvasLeft + x, this.ChartControl.CanvasTop),
 				Name = "2D26",
 				Text = "2D26",
 				BackColor = IsUse26 ? colorGood : colorBad,
 
 				ForeColor = Color.Black,
-				Width = (int)52,
-				Height = (int)25,
+				Width = 52,
+				Height = 25,
 				Font = FontGD,
 				TextAlign = ContentAlignment.MiddleCenter
 			};
@@ -759,13 +748,13 @@ namespace NinjaTrader.Indicator
 
 			button27 = new Button
 			{
-				Location = new System.Drawing.Point(this.ChartControl.CanvasLeft + x, this.ChartControl.CanvasTop),
+				Location = new Point(this.ChartControl.CanvasLeft + x, this.ChartControl.CanvasTop),
 				Name = "2D27",
 				Text = "2D27",
 				BackColor = IsUse27 ? colorGood : colorBad,
 				ForeColor = Color.Black,
-				Width = (int)52,
-				Height = (int)25,
+				Width = 52,
+				Height = 25,
 				Font = FontGD,
 				TextAlign = ContentAlignment.MiddleCenter
 			};
@@ -779,8 +768,8 @@ namespace NinjaTrader.Indicator
 				Text = "2D28",
 				BackColor = IsUse28 ? colorGood : colorBad,
 				ForeColor = Color.Black,
-				Width = (int)52,
-				Height = (int)25,
+				Width = 52,
+				Height = 25,
 				Font = FontGD,
 				TextAlign = ContentAlignment.MiddleCenter
 			};
