@@ -26,8 +26,8 @@ namespace NinjaTrader.Indicator
 		private Brush RedBrush                                          = new SolidBrush(Color.Red);
 		private Pen AskPen26                                            = new Pen(Brushes.Cyan, 4);
 		private Pen BidPen26                                            = new Pen(Brushes.Magenta, 4);
-		private SolidBrush SolidBrush_Magenta                           = new SolidBrush(Color.FromArgb(50, 255, 30, 100));
-		private SolidBrush SolidBrush_Olive                             = new SolidBrush(Color.FromArgb(50, 0, 150, 0));
+		private SolidBrush BidBrush27                                   = new SolidBrush(Color.FromArgb(50, 255, 30, 100));
+		private SolidBrush AskBrush27                                   = new SolidBrush(Color.FromArgb(50, 0, 150, 0));
 		private bool _IsUse25                                           = true;
 		private int _MinTicks25                                         = 2;
 		private double _Volrem25                                        = 2;
@@ -610,7 +610,7 @@ namespace NinjaTrader.Indicator
 										}
 
 										if (size != 0)
-                                            graphics.FillEllipse((bool)tick[2] ? SolidBrush_Olive : SolidBrush_Magenta, x - size/2, y - size/2, size, size);
+                                            graphics.FillEllipse((bool)tick[2] ? AskBrush27 : BidBrush27, x - size/2, y - size/2, size, size);
 
 										PointF point = new PointF(x, y);
 
